@@ -28,7 +28,7 @@ namespace Imports.Excel
 
         private static string GetTableName(OleDbConnection OleDbConn)
         {
-            return OleDbConn.GetSchema("Tables").Rows[0].Field<string>("TABLE_NAME");
+            return OleDbConn.GetSchema("Tables").Select("TABLE_NAME LIKE '*$' OR TABLE_NAME LIKE '*$'''")[0].Field<string>("TABLE_NAME");
         }
 
         public static string GetProviderString(string savePath, string extension)
