@@ -8,8 +8,7 @@ namespace Imports.Excel
     {
         public static DataTable GetDataTable(string сonnectionString, string queryFormat)
         {
-            var dt = new DataTable();
-            return DataTable(сonnectionString, queryFormat, dt);
+            return DataTable(сonnectionString, queryFormat, new DataTable());
         }
 
         public static DataTable DataTable(string сonnectionString, string queryFormat, DataTable dt)
